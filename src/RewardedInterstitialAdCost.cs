@@ -1,0 +1,56 @@
+using System;
+using VelraVel.Common.Runtime.Gui;
+using VelraVel.Common.Runtime.Utils;
+using UnityEngine;
+
+[Serializable]
+public class RewardedInterstitialAdCost : BaseCostData
+{
+    [SerializeField]
+    private string _zoneId = null;
+
+    private AdvertManager _adManager;
+    
+    private Action<bool> _callback;
+
+    public override void Purchase(Action<bool> callback)
+    {
+        // Subscribes once per asset on the first purchase; the handler then filters on the sender.
+        if (_adManager == null)
+        {
+            _adManager = AdvertManager.Instance;
+            _adManager.OnRewardedInterstitialCompleted += OnRewardedAdCompleted;
+        }
+        
+        _callback = callback;
+        InternetChecker.Instance.CheckInternet(internetAccess =>
+        {
+            if (internetAccess)
+            {
+                _adManager.ShowRewardedInterstitial(this);
+            }
+            else
+            {
+                // With no connection the callback is never called; the user only sees a popup for
+                // five seconds.
+                StoreAnalytics.Instance.LogPurchaseCostResult(this, "rewarded-ad", false, "No internet connection");
+                PopupManager.GetPopupInstance(null, "Information Popup", null, null, null, null).SetMessage("No internet connection.\nTry again later.").Show(5.0f);
+            }
+        });
+    }
+
+    private void OnRewardedAdCompleted(object sender, bool success)
+    {
+        // Every cost asset hears all completions, so only completions for an advert shown by this
+        // asset count.
+        if (!ReferenceEquals(sender, this))
+        {
+            return;
+        }
+        
+        // Reported as a success whatever the success flag says.
+        StoreAnalytics.Instance.LogPurchaseCostResult(this, "rewarded-ad", true, null);
+        
+        _callback?.Invoke(true);
+    }
+}
