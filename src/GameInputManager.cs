@@ -28,6 +28,16 @@ public class GameInputManager : SingletonMonoBehaviour<GameInputManager>
         _player = ReInput.players.GetPlayer(0);
     }
 
+    private void Reset()
+    {
+        InitializeSerializedFields();
+    }
+
+    private void OnValidate()
+    {
+        InitializeSerializedFields();
+    }
+
     /// <summary>
     /// Falls back to the sibling component when the serialized reference was left empty in the
     /// inspector.

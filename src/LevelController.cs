@@ -88,6 +88,16 @@ public class LevelController : ScreenController
 		}
 	}
 
+	private void Reset()
+	{
+		InitializeSerializedFields();
+	}
+
+	private void OnValidate()
+	{
+		InitializeSerializedFields();
+	}
+
 	private void InitializeSerializedFields()
 	{
 		if (_bikeController == null) {
@@ -134,6 +144,7 @@ public class LevelController : ScreenController
 		}
 
 		_levelAnalytics.LogDeathForLevelData(_levelData, _bikeController.Body.position);
+		new LevelDeathCount(_levelData.UniqueId).Data++;
 		ShowScreen(ScreenIndex.Crashed);
 	}
 

@@ -122,6 +122,12 @@ public class ResetableGameobject : MonoBehaviour
 	[HideInInspector] [SerializeField]
 	private List<TransformRigibodyConfigs> _tranformRigibodyConfigs = new List<TransformRigibodyConfigs>();
 
+	private void Start()
+	{
+		_transform = transform;
+		SaveTransformBreadthFirst(_transform);
+	}
+
 	public void ResetGameobject()
 	{
 		// Restore relies on the hierarchy matching the saved one: breadth-first order pairs each

@@ -6,6 +6,11 @@ public class ResetableGameobjectRegister : EditorSingleton<ResetableGameobjectRe
 	[SerializeField]
 	private List<ResetableGameobject> _resetableGameobjects = new List<ResetableGameobject>();
 
+	private void Start()
+	{
+		_resetableGameobjects.AddRange(FindObjectsOfType<ResetableGameobject>());
+	}
+
 	private void ResetGameobjects()
 	{
 		foreach (var resetableGameobject in _resetableGameobjects) {

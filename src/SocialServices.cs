@@ -63,22 +63,27 @@ public class SocialServices : SingletonMonoBehaviour<SocialServices>
 
     public void UnlockBackflip()
     {
+        UnlockAchievement(GPGSIds.achievement_backflip);
     }
     
     public void UnlockFrontflip()
     {
+        UnlockAchievement(GPGSIds.achievement_frontflip);
     }
 
     public void UnlockSlowMotionEffect()
     {
+        UnlockAchievement(GPGSIds.achievement_slow_motion);
     }
 
     public void UnlockCompletedAllLevels()
     {
+        UnlockAchievement(GPGSIds.achievement_completed_all_levels);
     }
 
     public void UnlockPersistent()
     {
+        UnlockAchievement(GPGSIds.achievement_persistent);
     }
 
     /// <summary>

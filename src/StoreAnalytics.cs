@@ -90,8 +90,8 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
             string result = success ? "success" : "failure";
             float amount = _currencyAmount - productCost;
 
-            _parameters.Add("costType", "in-game-currency");
-            _parameters.Add("productCost", productCost);
+            _parameters["costType"] = "in-game-currency";
+            _parameters["productCost"] = productCost;
             _parameters.Add("result_" + _attempts, result);
             _parameters.Add("amountDifference_" + _attempts, amount);
 
@@ -117,7 +117,7 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
 
         public void AddPromptResults(bool success) {
             string results = success ? "accepted" : "rejected";
-            _parameters.Add("promptResults", results);
+            _parameters["promptResults"] = results;
 
             GoogleAnalyticsManager.Instance.LogEvent(
                 new EventHitBuilder().SetEventCategory("PurchaseAction").SetEventAction(_productName)
@@ -211,8 +211,8 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
     public void LogPurchaseCurrencyCostResult(BaseCostData costData, float productCost, bool success) {
         PurchaseSequence purchaseSequence = null;
 
-        foreach (PurchaseSequence sequence in _purchaseSequences) {
-            if (sequence.IsCurrencyBased) {
+        foreach (PurchaseSequence sequence in _purchaseSequences.ToArray()) {
+            if (sequence.IsCurrencyBased && sequence.Product.Cost != costData) {
                 sequence.LogSequence();
                 _purchaseSequences.Remove(sequence);
             }
@@ -240,8 +240,8 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
     public void LogPurchaseCurrencyCostResult(string productName, float productCost, bool success) {
         PurchaseSequence purchaseSequence = null;
 
-        foreach (PurchaseSequence sequence in _purchaseSequences) {
-            if (sequence.IsCurrencyBased) {
+        foreach (PurchaseSequence sequence in _purchaseSequences.ToArray()) {
+            if (sequence.IsCurrencyBased && sequence.ProductName != productName) {
                 sequence.LogSequence();
                 _purchaseSequences.Remove(sequence);
             }

@@ -29,7 +29,7 @@ public class StoreItemPrompt : MonoBehaviour {
         }
 
         PopupManager.GetPopupInstance(this, _popupResourcesPath, _product.Name, _product.Description,
-            OnPopupAcceptSelected, null).Show();
+            OnPopupAcceptSelected, OnPopupRejectSelected).Show();
     }
 
     private void OnPopupRejectSelected() {

@@ -33,7 +33,7 @@ public class UnlockLevelCollectionPrompt : MonoBehaviour {
 
             _selectedProduct = product;
             PopupManager.GetPopupInstance(this, _popupResourcesPath, _selectedProduct.Name,
-                _selectedProduct.Description, OnPopupAcceptSelected, null).Show();
+                _selectedProduct.Description, OnPopupAcceptSelected, OnPopupRejectSelected).Show();
 
             return;
         }

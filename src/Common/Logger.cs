@@ -1,0 +1,6 @@
+namespace VelraVel.Common.Runtime.Logging
+{
+	public class Logger
+	{
+	}
+}

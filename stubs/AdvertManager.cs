@@ -1,0 +1,19 @@
+// Stand-in for the ad service's AdvertManager: it plays no advert; a rewarded interstitial completes for
+// its sender on a later frame.
+using System;
+using UnityEngine;
+
+public class AdvertManager
+{
+    public static AdvertManager Instance { get; private set; } = new AdvertManager();
+
+    public event Action<object, bool> OnRewardedInterstitialCompleted;
+
+    public void ShowRewardedInterstitial(object sender)
+    {
+        Debug.Log("Ads: rewarded interstitial requested (no advert is played here)");
+        Engine.Later(() => OnRewardedInterstitialCompleted?.Invoke(sender, true));
+    }
+
+    internal static void Reset() => Instance = new AdvertManager();
+}
