@@ -1,5 +1,6 @@
 using UnityEngine.Purchasing;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class StoreTests
 {
@@ -11,7 +12,7 @@ public class StoreTests
     public void TheWidgetShowsTheCoinsWithTheEarnOrSpendEffect()
     {
         Assert.Contains("Coins: 0", _game.Screen());
-        Assert.Null(Play.Text("Multiplier"));
+        Assert.DoesNotContain(Object.FindObjectsOfType<TextField>(), t => t.name == "Multiplier");
         var earned = _game.Commands("click BuyFreeCoins", "click BuyFreeCoins");
         Assert.Contains("Coins: 100", earned);
         Assert.Contains("EarnEffect animator: Update", earned);
@@ -59,8 +60,8 @@ public class StoreTests
         Assert.True(chapter2.Locked);
         Assert.StartsWith("[Menu]", _game.Screen());
 
-        // Another purchase after the failed one, then a retry once there are coins enough.
-        _game.Commands("click BuyLifeCoins", "click BuyFreeCoins", "click BuyFreeCoins", "click BuyUnlockChapter2");
+        // Another purchase after a failed one, and a retry of a failed one once there are coins enough.
+        _game.Commands("click BuyLifeCoins", "click BuyUnlockChapter2", "click BuyFreeCoins", "click BuyFreeCoins", "click BuyUnlockChapter2");
         Assert.False(chapter2.Locked);
         Assert.False(chapter2.Levels[0].Locked);
         Assert.Equal(25, Coins);
@@ -78,7 +79,8 @@ public class StoreTests
         Assert.Contains("Title: Unlock chapter 2", _game.Run("click Chapter2"));
 
         // A rejection is logged on the coin purchase that fell short.
-        Assert.Contains("promptResults=rejected", _game.Commands("click Accept", "click CoinPackPrompt", "click Reject"));
+        Assert.Contains("promptResults=rejected", _game.Commands("click Accept", "click Chapter2", "click Reject"));
+        Assert.Contains("promptResults=rejected", _game.Commands("click BuyUnlockChapter2", "click CoinPackPrompt", "click Reject"));
     }
 
     [Fact]
