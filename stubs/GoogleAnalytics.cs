@@ -1,6 +1,5 @@
 // Stand-in for the Google Analytics plugin: EventHitBuilder and a sink, GoogleAnalyticsV4, that prints each
-// hit and keeps it for reading.
-using System.Collections.Generic;
+// hit.
 using UnityEngine;
 
 public class EventHitBuilder
@@ -22,11 +21,8 @@ public class GoogleAnalyticsV4
 {
     public static GoogleAnalyticsV4 instance { get; } = new GoogleAnalyticsV4();
 
-    public List<EventHitBuilder> Hits { get; } = new List<EventHitBuilder>();
-
     public void LogEvent(EventHitBuilder builder)
     {
-        Hits.Add(builder);
         Debug.Log("GA " + builder);
     }
 }
