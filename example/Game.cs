@@ -46,15 +46,21 @@ public class Game
     public string Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        return "> " + line + Environment.NewLine + Printed(() => Execute(words)) + (words[0] == "quit" ? string.Empty : Changes());
+    }
+
+    /// <summary>What the game and the services print while the action runs.</summary>
+    public static string Printed(Action action)
+    {
         var printed = new StringWriter();
         var console = Console.Out;
         Console.SetOut(printed);
         try {
-            Execute(words);
+            action();
         } finally {
             Console.SetOut(console);
         }
-        return "> " + line + Environment.NewLine + printed + (words[0] == "quit" ? string.Empty : Changes());
+        return printed.ToString();
     }
 
     /// <summary>The scene and its shown screens, then each line of the screen that changed, and what went.</summary>
@@ -63,7 +69,7 @@ public class Game
         var shown = _shown;
         _shown = Screen().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
         var sameScene = shown.Length > 0 && Key(shown[0]) == Key(_shown[0]);
-        var gone = shown.Skip(1).Select(Key).Except(_shown.Select(Key)).Where(k => sameScene).Select(k => "  gone: " + k.TrimStart());
+        var gone = sameScene ? shown.Skip(1).Select(Key).Except(_shown.Select(Key)).Select(k => "  gone: " + k.TrimStart()) : Enumerable.Empty<string>();
         return string.Concat(_shown.Take(1).Concat(_shown.Skip(1).Except(shown)).Concat(gone).Select(l => l + Environment.NewLine));
     }
 
@@ -352,10 +358,11 @@ public class Game
     {
         foreach (var (name, value) in fields) {
             var type = target.GetType();
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) {
+            FieldInfo field;
+            while ((field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) == null) {
                 type = type.BaseType ?? throw new ArgumentException(target.GetType().Name + " has no field " + name);
             }
-            type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
+            field.SetValue(target, value);
         }
         return target;
     }

@@ -703,14 +703,12 @@ namespace UnityEngine
             root.name += "(Clone)";
             var components = map.Values.OfType<Component>().Where(c => !(c is Transform)).ToArray();
             foreach (var component in components) {
-                for (var type = component.GetType(); type != typeof(Component); type = type.BaseType) {
-                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                        var value = field.GetValue(component);
-                        if (value is Object reference && map.TryGetValue(reference, out var clone)) {
-                            field.SetValue(component, clone);
-                        } else if (value is UnityEventBase unityEvent) {
-                            field.SetValue(component, unityEvent.Copy());
-                        }
+                foreach (var field in FieldsOf(component)) {
+                    var value = field.GetValue(component);
+                    if (value is Object reference && map.TryGetValue(reference, out var clone)) {
+                        field.SetValue(component, clone);
+                    } else if (value is UnityEventBase unityEvent) {
+                        field.SetValue(component, unityEvent.Copy());
                     }
                 }
             }
@@ -745,12 +743,20 @@ namespace UnityEngine
         /// <summary>As Unity's serializer does, a new component's serialized events are never null.</summary>
         internal static void CreateSerializedEvents(Component component)
         {
+            foreach (var field in FieldsOf(component)) {
+                if (typeof(UnityEventBase).IsAssignableFrom(field.FieldType) && field.GetValue(component) == null
+                    && (field.IsPublic || field.IsDefined(typeof(SerializeField)))) {
+                    field.SetValue(component, Activator.CreateInstance(field.FieldType));
+                }
+            }
+        }
+
+        /// <summary>The instance fields of a component's own classes, below Component.</summary>
+        private static IEnumerable<FieldInfo> FieldsOf(Component component)
+        {
             for (var type = component.GetType(); type != typeof(Component); type = type.BaseType) {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    if (typeof(UnityEventBase).IsAssignableFrom(field.FieldType) && field.GetValue(component) == null
-                        && (field.IsPublic || field.IsDefined(typeof(SerializeField)))) {
-                        field.SetValue(component, Activator.CreateInstance(field.FieldType));
-                    }
+                    yield return field;
                 }
             }
         }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,17 +16,4 @@ internal static class Play
 
     public static T Find<T>(string name) where T : Component =>
         Object.FindObjectsOfType<T>().First(c => c.name == name || c.name == name + "(Clone)");
-
-    public static string Printed(Action action)
-    {
-        var console = Console.Out;
-        var printed = new StringWriter();
-        Console.SetOut(printed);
-        try {
-            action();
-        } finally {
-            Console.SetOut(console);
-        }
-        return printed.ToString();
-    }
 }

@@ -89,12 +89,12 @@ public class SocialTests
             social.UnlockPersistent();
         }
 
-        var signedIn = Play.Printed(UnlockAll);
+        var signedIn = Game.Printed(UnlockAll);
         foreach (var id in new[] { "backflip", "frontflip", "slow_motion", "completed_all_levels", "persistent" }) {
             Assert.Contains("Play Games: achievement achievement_" + id + " at 100%", signedIn);
         }
         _game.Run("click SignOut");
-        Assert.Empty(Play.Printed(UnlockAll));
+        Assert.Empty(Game.Printed(UnlockAll));
     }
 
     [Fact]
