@@ -19,6 +19,7 @@ public class InAppPurchaseManager : SingletonMonoBehaviour<InAppPurchaseManager>
     private IExtensionProvider _storeExtensionProvider;
 
     private Dictionary<string, Action<bool, string>> _callbacks;
+    private Dictionary<string, Product> _pendingPurchases;
 
     #endregion
 
@@ -41,6 +42,7 @@ public class InAppPurchaseManager : SingletonMonoBehaviour<InAppPurchaseManager>
         _settings = InAppPurchaseSettings.Instance;
 
         _callbacks = new Dictionary<string, Action<bool, string>>();
+        _pendingPurchases = new Dictionary<string, Product>();
 
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
         foreach (string key in _settings.ProductInformations.Keys) {
@@ -60,6 +62,13 @@ public class InAppPurchaseManager : SingletonMonoBehaviour<InAppPurchaseManager>
     public void PurchaseProduct(string productId, Action<bool, string> callback) {
         if (!_isStoreInitialized) {
             callback(false, "Store manager not initialized");
+            return;
+        }
+
+        if (_pendingPurchases.TryGetValue(productId, out Product pendingProduct)) {
+            _pendingPurchases.Remove(productId);
+            callback(true, string.Empty);
+            _storeController.ConfirmPendingPurchase(pendingProduct);
             return;
         }
 
@@ -85,11 +94,11 @@ public class InAppPurchaseManager : SingletonMonoBehaviour<InAppPurchaseManager>
     }
 
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions) {
-        _isStoreInitialized = true;
-        _onStoreInitialized?.Invoke();
-
         _storeController = controller;
         _storeExtensionProvider = extensions;
+
+        _isStoreInitialized = true;
+        _onStoreInitialized?.Invoke();
 
         RestorePurchases();
     }
@@ -105,6 +114,8 @@ public class InAppPurchaseManager : SingletonMonoBehaviour<InAppPurchaseManager>
         }
 
         if (!_callbacks.ContainsKey(productId)) {
+            // Kept until the product is bought again, then given and confirmed without a new payment.
+            _pendingPurchases[productId] = args.purchasedProduct;
             return PurchaseProcessingResult.Pending;
         }
 

@@ -103,7 +103,10 @@ public class LevelAnalytics : SingletonMonoBehaviour<LevelAnalytics>
 	public void LogLevelReplay(LevelData levelData)
 	{
 		if (levelData != _levelData) {
-			SendCurrentLevelAnalytics(true);
+			// After a return to the menu nothing is tracked, so there is nothing to send.
+			if (_levelData != null) {
+				SendCurrentLevelAnalytics(true);
+			}
 			ClearCurrentAnalytics();
 
 			_levelData = levelData;
@@ -112,6 +115,7 @@ public class LevelAnalytics : SingletonMonoBehaviour<LevelAnalytics>
 		SendCurrentLevelAnalytics();
 
 		_googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("LevelAction").SetEventAction("Replay").SetEventLabel(_levelData.UniqueId));
+		ClearCurrentAnalytics();
 	}
 
 	public void LogReturnToMenu()
@@ -123,6 +127,7 @@ public class LevelAnalytics : SingletonMonoBehaviour<LevelAnalytics>
 		SendCurrentLevelAnalytics();
 
 		_googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("LevelAction").SetEventAction("GoToMenu").SetEventLabel(_levelData.UniqueId));
+		ClearCurrentAnalytics();
 	}
 
 	private void ClearCurrentAnalytics()

@@ -31,10 +31,10 @@ public class RewardedInterstitialAdCost : BaseCostData
             }
             else
             {
-                // With no connection the callback is never called; the user only sees a popup for
-                // five seconds.
+                // With no connection the purchase fails; the user also sees a popup for five seconds.
                 StoreAnalytics.Instance.LogPurchaseCostResult(this, "rewarded-ad", false, "No internet connection");
                 PopupManager.GetPopupInstance(null, "Information Popup", null, null, null, null).SetMessage("No internet connection.\nTry again later.").Show(5.0f);
+                _callback?.Invoke(false);
             }
         });
     }
@@ -48,9 +48,8 @@ public class RewardedInterstitialAdCost : BaseCostData
             return;
         }
         
-        // Reported as a success whatever the success flag says.
-        StoreAnalytics.Instance.LogPurchaseCostResult(this, "rewarded-ad", true, null);
+        StoreAnalytics.Instance.LogPurchaseCostResult(this, "rewarded-ad", success, null);
         
-        _callback?.Invoke(true);
+        _callback?.Invoke(success);
     }
 }

@@ -191,7 +191,7 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
         string errorDescription = null) {
         PurchaseSequence purchaseSequence = null;
         foreach (PurchaseSequence sequence in _purchaseSequences) {
-            if (sequence.Product.Cost != costData) {
+            if (sequence.Product?.Cost != costData) {
                 continue;
             }
 
@@ -212,12 +212,12 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
         PurchaseSequence purchaseSequence = null;
 
         foreach (PurchaseSequence sequence in _purchaseSequences.ToArray()) {
-            if (sequence.IsCurrencyBased && sequence.Product.Cost != costData) {
+            if (sequence.IsCurrencyBased && sequence.Product?.Cost != costData) {
                 sequence.LogSequence();
                 _purchaseSequences.Remove(sequence);
             }
 
-            if (sequence.Product.Cost != costData) {
+            if (sequence.Product?.Cost != costData) {
                 continue;
             }
 

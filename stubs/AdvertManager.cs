@@ -1,5 +1,5 @@
 // Stand-in for the ad service's AdvertManager: it plays no advert; a rewarded interstitial completes for
-// its sender on a later frame.
+// its sender on a later frame, successfully only while the device is online then.
 using System;
 using UnityEngine;
 
@@ -12,7 +12,7 @@ public class AdvertManager
     public void ShowRewardedInterstitial(object sender)
     {
         Debug.Log("Ads: rewarded interstitial requested (no advert is played here)");
-        Engine.Later(() => OnRewardedInterstitialCompleted?.Invoke(sender, true));
+        Engine.Later(() => OnRewardedInterstitialCompleted?.Invoke(sender, Application.internetReachability != NetworkReachability.NotReachable));
     }
 
     internal static void Reset() => Instance = new AdvertManager();

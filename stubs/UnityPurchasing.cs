@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), the billing service. The store offers the products the
 // builder added; a purchase answers on a later frame and answers unpaid, unless a test's own call to
-// PayNextPurchase made it pay.
+// PayNextPurchase made it pay. A paid purchase stays unfinished until the game completes or confirms it,
+// and is handed to the game again when it next initialises the store, in this process.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,6 +29,7 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
+        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -107,11 +109,15 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         private static bool _payNext;
+        private static readonly List<string> _unfinished = new List<string>();
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new Store(listener, builder.Products);
             listener.OnInitialized(store, store);
+            foreach (var id in _unfinished.ToArray()) {
+                store.Deliver(builder.Products.WithID(id));
+            }
         }
 
         /// <summary>Not Unity's: for a test's own call only; the next purchase is paid.</summary>
@@ -133,13 +139,25 @@ namespace UnityEngine.Purchasing
             {
                 var paid = _payNext;
                 _payNext = false;
+                if (paid) {
+                    _unfinished.Add(product.definition.id);
+                }
                 Engine.Later(() => {
                     if (paid) {
-                        _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                        Deliver(product);
                     } else {
                         _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     }
                 });
+            }
+
+            public void ConfirmPendingPurchase(Product product) => _unfinished.Remove(product.definition.id);
+
+            public void Deliver(Product product)
+            {
+                if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete) {
+                    ConfirmPendingPurchase(product);
+                }
             }
 
             public T GetExtension<T>() where T : IStoreExtension => default;

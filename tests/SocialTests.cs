@@ -100,7 +100,7 @@ public class SocialTests
     [Fact]
     public void LevelPlaySendsItsAnalytics()
     {
-        var played = _game.Commands("click Play-level-1", "touch Rider Ground", "tap Pause", "down Throttle", "wait 1", "touch Bike Finish", "click Replay", "tap Pause", "click Menu");
+        var played = _game.Commands("click Play-level-1", "touch Rider Ground", "tap Pause", "down Throttle", "wait 1", "touch Bike Finish", "click Replay", "tap Pause", "click Menu", "click Play-level-2");
         Assert.Contains("GA LevelAction/LevelStart/level-1", played);
         Assert.Contains("GA LevelAction/Death/level-1 = 1", played);
         Assert.Contains("Analytics Death: levelName=level-1, position=(0.00, 0.00, 0.00)", played);
@@ -108,5 +108,7 @@ public class SocialTests
         Assert.Contains("GA LevelTimes/CurrentTime/level-1 = ", played);
         Assert.Contains("GA LevelAction/Replay/level-1", played);
         Assert.Contains("GA LevelAction/GoToMenu/level-1", played);
+        // A record sent on a replay or a return to the menu is not sent again when a level starts.
+        Assert.DoesNotContain("NextLevel", played);
     }
 }

@@ -1,4 +1,6 @@
+using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -28,6 +30,14 @@ public class StoreTests
         _game.Run("wait 4.9");
         Assert.Contains("popup Information Popup", _game.Screen());
         Assert.Contains("gone: popup Information Popup", _game.Run("wait 0.2"));
+
+        // An advert that fails as the connection drops gives nothing; offline, the purchase fails.
+        _game.Run("online");
+        Play.Find<Button>("BuyFreeCoins").onClick.Invoke();
+        Assert.Contains("GA PurchaseAction/FreeCoins/PurchaseFailed", _game.Run("offline"));
+        bool? paid = null;
+        ScriptableObject.CreateInstance<RewardedInterstitialAdCost>().Purchase(success => paid = success);
+        Assert.False(paid);
         Assert.Equal(50, Coins);
     }
 
@@ -50,6 +60,32 @@ public class StoreTests
 
         UnityPurchasing.PayNextPurchase();
         Assert.Contains("Coins: 500", _game.Commands("click BuyCoinPack", "wait 0.1"));
+    }
+
+    [Fact]
+    public void APurchasePaidAsTheGameClosedIsGivenAtTheNextBuyAndFinished()
+    {
+        UnityPurchasing.PayNextPurchase();
+        Play.Find<Button>("BuyCoinPack").onClick.Invoke();
+
+        // The game is closed before the store answers, then started again.
+        Assert.Contains("Coins: 500", new Game().Run("click BuyCoinPack"));
+        Assert.Contains("CoinPack/PurchaseFailed", new Game().Commands("click BuyCoinPack", "wait 0.1"));
+    }
+
+    [Fact]
+    public void PurchasesLoggedByNameAndByProductAreEachLogged()
+    {
+        StoreAnalytics.Instance.LogNewPurchase("Gift");
+        _game.Commands("click BuyFreeCoins", "click BuyFreeCoins", "click BuyUnlockChapter2");
+        Assert.False(LevelManager.Instance.LevelCollections[1].Locked);
+
+        // A coin purchase that fell short is logged when a later one by name gets its result.
+        _game.Run("click BuyUnlockChapter2");
+        StoreAnalytics.Instance.LogNewPurchase("Bonus");
+        var logged = Game.Printed(() => StoreAnalytics.Instance.LogPurchaseCurrencyCostResult("Bonus", 10, true));
+        Assert.Contains("productName=UnlockChapter2", logged);
+        Assert.Contains("productName=Bonus", logged);
     }
 
     [Fact]
