@@ -232,7 +232,7 @@ public class LevelController : ScreenController
 
 		// With no checkpoint reached, a checkpoint restart falls back to a full restart, which
 		// also resets the timer.
-		if (_spawnController.NumberOfChecpointActivated == 0) {
+		if (_spawnController.NumberOfCheckpointsActivated == 0) {
 			RestartLevel();
 			return;
 		}

@@ -6,14 +6,14 @@ using UnityEngine;
 public class ResetableGameobject : MonoBehaviour
 {
 	[Serializable]
-	private class TransformRigibodyConfigs
+	private class TransformRigidbodyConfigs
 	{
 		[SerializeField]
 		private TransformLocalConfig _transformLocalConfig;
 		[SerializeField]
 		private RigidbodyConfig _rigidbodyConfig;
 
-		public TransformRigibodyConfigs(Transform transform, Rigidbody rigidbody)
+		public TransformRigidbodyConfigs(Transform transform, Rigidbody rigidbody)
 		{
 			_transformLocalConfig = transform;
 			_rigidbodyConfig = rigidbody;
@@ -22,9 +22,9 @@ public class ResetableGameobject : MonoBehaviour
 		public TransformLocalConfig TransformLocalConfig { get { return _transformLocalConfig; } }
 		public RigidbodyConfig RigidbodyConfig { get { return _rigidbodyConfig; } }
 
-		public void Reset(Transform tranform, Rigidbody rigidbody)
+		public void Reset(Transform transform, Rigidbody rigidbody)
 		{
-			TransformLocalConfig.ResetTransform(tranform);
+			TransformLocalConfig.ResetTransform(transform);
 			// A transform saved without a Rigidbody has a null config, so its current Rigidbody,
 			// if any, is left untouched.
 			if (rigidbody != null && RigidbodyConfig != null) {
@@ -120,7 +120,7 @@ public class ResetableGameobject : MonoBehaviour
 	[SerializeField] [HideInInspector]
 	private Transform _transform;
 	[HideInInspector] [SerializeField]
-	private List<TransformRigibodyConfigs> _tranformRigibodyConfigs = new List<TransformRigibodyConfigs>();
+	private List<TransformRigidbodyConfigs> _tranformRigibodyConfigs = new List<TransformRigidbodyConfigs>();
 
 	private void Start()
 	{
@@ -151,7 +151,7 @@ public class ResetableGameobject : MonoBehaviour
 		while (queue.Count > 0)
 		{
 			var next = queue.Dequeue();
-			_tranformRigibodyConfigs.Add(new TransformRigibodyConfigs(next, next.GetComponent<Rigidbody>()));
+			_tranformRigibodyConfigs.Add(new TransformRigidbodyConfigs(next, next.GetComponent<Rigidbody>()));
 
 			for (int i = 0; i < next.childCount; ++i) {
 				queue.Enqueue(next.GetChild(i));

@@ -15,7 +15,7 @@ public class SpawnController : MonoBehaviour
 	private Vector3 _startPosition;
 	private Transform _lastCheckpoint;
 
-	public int NumberOfChecpointActivated { get; private set; }
+	public int NumberOfCheckpointsActivated { get; private set; }
 
 	private void Start()
 	{
@@ -24,7 +24,7 @@ public class SpawnController : MonoBehaviour
 
 	public void OnCheckpointReached(Component sender, CheckpointReachedEventArgs args)
 	{
-		NumberOfChecpointActivated++;
+		NumberOfCheckpointsActivated++;
 		_lastCheckpoint = args.Checkpoint.transform;
 	}
 
@@ -35,7 +35,7 @@ public class SpawnController : MonoBehaviour
 	public void RespawnPlayer(bool restartLevel)
 	{
 		if (restartLevel) {
-			NumberOfChecpointActivated = 0;
+			NumberOfCheckpointsActivated = 0;
 			_lastCheckpoint = null;
 			_checkpointManager.ResetCheckpoints();
 			ResetableGameobjectRegister.ResetRegisteredGameobjects();

@@ -56,13 +56,13 @@ public class LevelPlayTests
         Assert.Equal("0.00", Play.Text("Time"));
         Assert.Equal((0f, 40f), (Play.Find<Transform>("Bike").position.x, Play.Find<Transform>("Crate").position.x));
         var spawn = Play.Find<SpawnController>("Spawn");
-        Assert.Equal(0, spawn.NumberOfChecpointActivated);
+        Assert.Equal(0, spawn.NumberOfCheckpointsActivated);
 
         // With no checkpoint reached, a checkpoint restart is a full restart.
         _game.Commands("place Bike 5 0 0", "tap Restart");
         Assert.Equal(0, Play.Find<Transform>("Bike").position.x);
         _game.Commands("touch Bike Checkpoint1");
-        Assert.Equal(1, spawn.NumberOfChecpointActivated);
+        Assert.Equal(1, spawn.NumberOfCheckpointsActivated);
     }
 
     [Fact]
