@@ -31,7 +31,7 @@ public class BestTimeVisuals : LevelInformation {
             return;
         }
 
-        var rewards = ResourceSingleton<LevelRewardsSettings>.Instance.LevelAchievements;
+        var rewards = LevelRewardsSettings.Instance.LevelAchievements;
         if (!rewards.ContainsKey(_levelId)) {
             return;
         }

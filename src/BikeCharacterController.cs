@@ -71,7 +71,7 @@ public class BikeCharacterController : MonoBehaviour
 		// come back only on ragdoll.
 		Physics.IgnoreLayerCollision(9, 8, true);
 		Physics.IgnoreLayerCollision(9, 0, true);
-		_characterContainer = Instantiate(_characterPrefab, transform) as GameObject;
+		_characterContainer = Instantiate(_characterPrefab, transform);
 		if (_characterContainer == null) {
 			return;
 		}

@@ -15,7 +15,7 @@ public class LevelAnalytics : SingletonMonoBehaviour<LevelAnalytics>
 
 	protected override void Initialise()
 	{
-		_googleAnalytics = SingletonMonoBehaviour<GoogleAnalyticsManager>.Instance;
+		_googleAnalytics = GoogleAnalyticsManager.Instance;
 		base.Initialise();
 	}
 

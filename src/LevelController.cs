@@ -35,8 +35,8 @@ public class LevelController : ScreenController
 
 	protected override void Start()
 	{
-		_levelManager = SingletonMonoBehaviour<LevelManager>.Instance;
-		_levelAnalytics = SingletonMonoBehaviour<LevelAnalytics>.Instance;
+		_levelManager = LevelManager.Instance;
+		_levelAnalytics = LevelAnalytics.Instance;
 
 		_levelData = _levelManager.CurrentLevelData;
 		_levelAnalytics.LogLevelStarted(_levelData);
@@ -44,7 +44,7 @@ public class LevelController : ScreenController
 		// Captured before the level can be completed, so it reflects the state on entry.
 		FirstPlay = !_levelData.Completed;
 
-		var levelAchievements = ResourceSingleton<LevelRewardsSettings>.Instance.LevelAchievements;
+		var levelAchievements = LevelRewardsSettings.Instance.LevelAchievements;
 		if (levelAchievements.ContainsKey(_levelData.UniqueId)) {
 			_levelReward = levelAchievements[_levelData.UniqueId];
 		}

@@ -23,9 +23,9 @@ public class ResetableGameobjectRegister : EditorSingleton<ResetableGameobjectRe
 	/// </summary>
 	public static void ResetRegisteredGameobjects()
 	{
-		if (EditorSingleton<ResetableGameobjectRegister>.Instance == null) {
+		if (Instance == null) {
 			return;
 		}
-		EditorSingleton<ResetableGameobjectRegister>.Instance.ResetGameobjects();
+		Instance.ResetGameobjects();
 	}
 }
