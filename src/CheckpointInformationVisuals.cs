@@ -12,9 +12,7 @@ public class CheckpointInformationVisuals : MonoBehaviour {
             return;
         }
 
-        float bestTime = args.BestTime;
-        float currentTime = args.CurrentTime;
-        float delta = currentTime - bestTime;
+        float delta = args.CurrentTime - args.BestTime;
 
         _deltaTimeCanvasRectTransform.position = args.Checkpoint.transform.position;
         if (Math.Abs(delta) < 0.001f) {

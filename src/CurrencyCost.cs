@@ -15,8 +15,7 @@ public class CurrencyCost : BaseCostData
 
     public override void Purchase(Action<bool> callback)
     {
-        var currencyManager = CurrencyManager.Instance;
-        var success = currencyManager.SpendCurrency(_price, true);
+        var success = CurrencyManager.Instance.SpendCurrency(_price, true);
         
         // Logs failed attempts too, along with the price.
         StoreAnalytics.Instance.LogPurchaseCurrencyCostResult(this, _price, success);

@@ -70,13 +70,11 @@ public class LevelAnalytics : SingletonMonoBehaviour<LevelAnalytics>
 
 		_googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("LevelAction").SetEventAction("Death").SetEventLabel(_levelData.UniqueId).SetEventValue(_deathCount));
 
-		string name = "Death";
-
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("levelName", _levelData.UniqueId);
 		parameters.Add("position", position.ToString());
 
-		Analytics.CustomEvent(name, parameters);
+		Analytics.CustomEvent("Death", parameters);
 	}
 
 	public void LogLevelCompleted(LevelData levelData, float currentTime, float bestTime)
@@ -148,8 +146,7 @@ public class LevelAnalytics : SingletonMonoBehaviour<LevelAnalytics>
 		_parameters.Add("levelName", _levelData.UniqueId);
 		_parameters.Add("deathCount", _deathCount);
 		// Sent as the strings "true"/"false" rather than a boolean value.
-		var completedBool = _completed ? "true" : "false";
-		_parameters.Add("completed" , completedBool);
+		_parameters.Add("completed", _completed ? "true" : "false");
 
 		if (newLevelAction) {
 			_parameters.Add("action", "newLevel");

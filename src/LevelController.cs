@@ -217,8 +217,7 @@ public class LevelController : ScreenController
 		}
 
 		Time.timeScale = 1;
-		var restartLevel = true;
-		_spawnController.RespawnPlayer(restartLevel);
+		_spawnController.RespawnPlayer(restartLevel: true);
 		if (_bikeController != null) {
 			_bikeController.ResetFirstInput();
 		}
@@ -248,8 +247,7 @@ public class LevelController : ScreenController
 		}
 
 		Time.timeScale = 1;
-		var restartLevel = false;
-		_spawnController.RespawnPlayer(restartLevel);
+		_spawnController.RespawnPlayer(restartLevel: false);
 	}
 
 	public void SkipLevel()

@@ -15,8 +15,7 @@ public class LifeCost : BaseCostData
 
     public override void Purchase(Action<bool> callback)
     {
-        var livesManager = LivesManager.Instance;
-        var success = livesManager.ConsumeLives(_cost, true);
+        var success = LivesManager.Instance.ConsumeLives(_cost, true);
         
         // Lives are logged through the same currency-cost event as coins.
         StoreAnalytics.Instance.LogPurchaseCurrencyCostResult(this, _cost, success);

@@ -161,9 +161,7 @@ public class SocialServices : SingletonMonoBehaviour<SocialServices>
         }
         
         string leaderboardId = string.Empty;
-        var leaderboardAvailable = IsLeaderboardAvailable(ref leaderboardId, level);
-        
-        if (leaderboardAvailable == false || string.IsNullOrEmpty(leaderboardId))
+        if (!IsLeaderboardAvailable(ref leaderboardId, level) || string.IsNullOrEmpty(leaderboardId))
         {
             callback(false);
             return;

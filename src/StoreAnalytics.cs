@@ -116,8 +116,7 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
         }
 
         public void AddPromptResults(bool success) {
-            string results = success ? "accepted" : "rejected";
-            _parameters["promptResults"] = results;
+            _parameters["promptResults"] = success ? "accepted" : "rejected";
 
             GoogleAnalyticsManager.Instance.LogEvent(
                 new EventHitBuilder().SetEventCategory("PurchaseAction").SetEventAction(_productName)
@@ -163,8 +162,7 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
         }
 
         string scene = SceneManager.GetActiveScene().name;
-        PurchaseSequence newPurchaseSequence = new PurchaseSequence(product, currencyAmount, scene);
-        _purchaseSequences.Add(newPurchaseSequence);
+        _purchaseSequences.Add(new PurchaseSequence(product, currencyAmount, scene));
     }
 
     public void LogNewPurchase(string productName) {
@@ -182,8 +180,7 @@ public class StoreAnalytics : SingletonMonoBehaviour<StoreAnalytics> {
         }
 
         string scene = SceneManager.GetActiveScene().name;
-        PurchaseSequence newPurchaseSequence = new PurchaseSequence(productName, currencyAmount, scene);
-        _purchaseSequences.Add(newPurchaseSequence);
+        _purchaseSequences.Add(new PurchaseSequence(productName, currencyAmount, scene));
     }
 
 
