@@ -23,8 +23,7 @@ public class BestTimeVisuals : LevelInformation {
             return;
         }
 
-        TimeSpan time = new TimeSpan((long) Math.Round(bestTimeInSeconds * 100, MidpointRounding.AwayFromZero) * 10 *
-                                     10000);
+        TimeSpan time = new TimeSpan((long) Math.Round(bestTimeInSeconds * 100, MidpointRounding.AwayFromZero) * 10 * TimeSpan.TicksPerMillisecond);
         _textField.text = string.Format("{0:00}:{1:00}.{2:00}", time.Minutes, time.Seconds, time.Milliseconds / 10);
 
         if (_achievementAnimator == null || string.IsNullOrEmpty(_achievementPercentageStringParam)) {
